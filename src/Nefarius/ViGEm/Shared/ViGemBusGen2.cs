@@ -1,6 +1,7 @@
 using System;
 using Microsoft.Win32;
 using Nefarius.ViGEm.Shared.Util;
+using Nefarius.VirtualPad.Platform.Shared.Util;
 
 namespace Nefarius.ViGEm.Shared
 {

@@ -1,4 +1,5 @@
 using System;
+using Nefarius.VirtualPad.Platform.Shared.Models;
 
 namespace Nefarius.VirtualPad.Runtime
 {
@@ -31,5 +32,10 @@ namespace Nefarius.VirtualPad.Runtime
         ///     The licensee this license is issued for.
         /// </summary>
         public string Licensee { get; internal set; }
+
+        /// <summary>
+        ///     The features this license enables.
+        /// </summary>
+        public VPadFeatureFlag FeatureFlags { get; internal set; }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
@@ -6,6 +7,7 @@ using Nefarius.VirtualPad.Runtime.Abstractions.Devices;
 using Nefarius.VirtualPad.Runtime.Abstractions.Devices.DualSense;
 using Nefarius.VirtualPad.Runtime.Abstractions.Devices.Interfaces;
 using Nefarius.VirtualPad.Runtime.Abstractions.Devices.Interfaces.Generic;
+using Nefarius.VirtualPad.Runtime.Abstractions.USB;
 using Nefarius.VirtualPad.Runtime.Exceptions;
 using Nefarius.VirtualPad.Runtime.Internal;
 using Nefarius.VirtualPad.Runtime.Internal.Telemetry;
@@ -135,6 +137,52 @@ namespace Nefarius.VirtualPad.Runtime.Devices
         }
 
         public bool AutoSubmitReport { get; set; } = true;
+
+        /// <summary>
+        /// The current input report: report ID, centred sticks and no D-pad direction to begin with.
+        /// </summary>
+        private readonly byte[] _report = CreateReport();
+
+        private static byte[] CreateReport()
+        {
+            var report = new byte[VIRTUAL_DS_INPUT_REPORT_SIZE];
+            report[0] = 0x01;
+            report.AsSpan(1, 4).Fill(0x80);
+            report[8] = (byte)DS_DPAD_DIRECTIONS.DSButtonDPadNone;
+            return report;
+        }
+
+        /// <summary>
+        /// All buttons, the special ones included, are the little-endian 32-bit field over bytes
+        /// 8-11, whose low nibble holds the D-pad.
+        /// </summary>
+        public void SetButtonState(DualSenseButton button, bool pressed)
+        {
+            var buttons = BinaryPrimitives.ReadUInt32LittleEndian(_report.AsSpan(8));
+            BinaryPrimitives.WriteUInt32LittleEndian(_report.AsSpan(8),
+                pressed ? buttons | button.Value : buttons & ~button.Value);
+
+            if (AutoSubmitReport) SubmitReport();
+        }
+
+        public void SetAxisValue(DualSenseAxis axis, byte value)
+        {
+            _report[axis.Offset] = value;
+
+            if (AutoSubmitReport) SubmitReport();
+        }
+
+        public void SetSliderValue(DualSenseSlider slider, byte value)
+        {
+            _report[slider.Offset] = value;
+
+            if (AutoSubmitReport) SubmitReport();
+        }
+
+        public void SubmitReport()
+        {
+            SubmitRawReport(_report);
+        }
 
         #endregion
     }
@@ -288,6 +336,23 @@ namespace Nefarius.VirtualPad.Runtime.Devices
         }
 
         #endregion
+
+        #endregion
+
+        #region Control Requests
+
+        public void SetControlRequestResponse(USB_DEFAULT_PIPE_SETUP_PACKET setupPacket, byte[] response)
+        {
+            using Activity? activity = DiagnosticsConfig.ActivitySource.StartActivity();
+
+            NefariusVirtualPadRuntime.VPADAPI_ERROR error =
+                VPadRuntimeDualSenseDeviceControlRequestResponseSet(_deviceHandle, ref setupPacket, response,
+                    (uint)response.Length);
+
+            activity?.SetTag(nameof(NefariusVirtualPadRuntime.VPADAPI_ERROR), error);
+
+            error.HaltAndCatchFire();
+        }
 
         #endregion
     }

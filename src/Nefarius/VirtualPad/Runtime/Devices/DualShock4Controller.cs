@@ -1,4 +1,5 @@
 using System;
+using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
@@ -134,6 +135,59 @@ namespace Nefarius.VirtualPad.Runtime.Devices
         }
 
         public bool AutoSubmitReport { get; set; } = true;
+
+        /// <summary>
+        /// The current input report: report ID, centred sticks and no D-pad direction to begin with.
+        /// </summary>
+        private readonly byte[] _report = CreateReport();
+
+        private static byte[] CreateReport()
+        {
+            var report = new byte[VIRTUAL_DS4_INPUT_REPORT_SIZE];
+            report[0] = 0x01;
+            report.AsSpan(1, 4).Fill(0x80);
+            report[5] = (byte)DS4_DPAD_DIRECTIONS.DS4ButtonDPadNone;
+            return report;
+        }
+
+        /// <summary>
+        /// PS and touchpad have byte 7 of their own; the others are the little-endian 16-bit field
+        /// over bytes 5-6, whose low nibble holds the D-pad.
+        /// </summary>
+        public void SetButtonState(DualShock4Button button, bool pressed)
+        {
+            if (button is DualShock4SpecialButton)
+            {
+                _report[7] = (byte)(pressed ? _report[7] | button.Value : _report[7] & ~button.Value);
+            }
+            else
+            {
+                var buttons = BinaryPrimitives.ReadUInt16LittleEndian(_report.AsSpan(5));
+                BinaryPrimitives.WriteUInt16LittleEndian(_report.AsSpan(5),
+                    (ushort)(pressed ? buttons | button.Value : buttons & ~button.Value));
+            }
+
+            if (AutoSubmitReport) SubmitReport();
+        }
+
+        public void SetAxisValue(DualShock4Axis axis, byte value)
+        {
+            _report[axis.Offset] = value;
+
+            if (AutoSubmitReport) SubmitReport();
+        }
+
+        public void SetSliderValue(DualShock4Slider slider, byte value)
+        {
+            _report[slider.Offset] = value;
+
+            if (AutoSubmitReport) SubmitReport();
+        }
+
+        public void SubmitReport()
+        {
+            SubmitRawReport(_report);
+        }
 
         #endregion
     }

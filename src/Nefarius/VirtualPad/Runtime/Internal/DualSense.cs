@@ -1,7 +1,8 @@
 using System;
 using System.Runtime.InteropServices;
+using Nefarius.VirtualPad.Runtime.Abstractions.USB;
 using Windows.Win32.Foundation;
-using static Nefarius.VirtualPad.Runtime.NefariusVirtualPadRuntime;
+using static Nefarius.VirtualPad.Runtime.Internal.NefariusVirtualPadRuntime;
 
 namespace Nefarius.VirtualPad.Runtime.Internal
 {
@@ -49,6 +50,14 @@ namespace Nefarius.VirtualPad.Runtime.Internal
 
         [DllImport("NefariusVirtualPadRuntime", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
         internal static extern VPADAPI_ERROR VPadRuntimeDualSenseDeviceFeedbackUnregister([In] IntPtr deviceHandle);
+
+        /// <summary>
+        /// Keeps buffer as the device's answer to control requests matching setupPacket.
+        /// </summary>
+        [DllImport("NefariusVirtualPadRuntime", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+        internal static extern VPADAPI_ERROR VPadRuntimeDualSenseDeviceControlRequestResponseSet(
+            [In] IntPtr deviceHandle, [In] ref USB_DEFAULT_PIPE_SETUP_PACKET setupPacket, [In] byte[] buffer,
+            [In] uint bufferLength);
 
         /// <summary>
         /// Size of one input report; pass it as bufferLength on submit.
@@ -102,6 +111,22 @@ namespace Nefarius.VirtualPad.Runtime.Internal
             DSButtonDPadEast = 2,
             DSButtonDPadNorthEast = 1,
             DSButtonDPadNorth = 0
+        }
+
+        /// <summary>
+        /// Header of the audio-out region shared with the driver; the ring's bytes follow it.
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential)]
+        internal struct VIRTUAL_PAD_DS_AUDIO_OUT_MEM_HDR
+        {
+            internal uint ChunkSize;
+            internal uint WritePos;
+            internal uint ReadPos;
+            internal uint Capacity;
+            internal uint DataCount;
+            internal ulong MinUrbCompletionDelayUs;
+            internal ulong MaxUrbCompletionDelayUs;
+            internal ulong MaxIsochPacketWriteWaitDelayUs;
         }
     }
 }

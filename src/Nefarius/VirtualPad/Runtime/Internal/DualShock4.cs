@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using Windows.Win32.Foundation;
-using static Nefarius.VirtualPad.Runtime.NefariusVirtualPadRuntime;
+using static Nefarius.VirtualPad.Runtime.Internal.NefariusVirtualPadRuntime;
 
 namespace Nefarius.VirtualPad.Runtime.Internal
 {
