@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using Nefarius.VirtualPad.Runtime.Exceptions;
+using Nefarius.VirtualPad.Runtime.Internal;
 using Windows.Win32.Foundation;
 using Xunit;
 using static Nefarius.VirtualPad.Runtime.Internal.NefariusVirtualPadRuntime;
@@ -54,5 +55,37 @@ public class ErrorMappingTests
             () => VPADAPI_ERROR.VPadApiErrorWinApi.HaltAndCatchFire("bad command"));
         Assert.Equal(WIN32_ERROR.ERROR_BAD_COMMAND, other.NativeError);
         Assert.Equal("bad command", other.Message);
+    }
+
+    private sealed class SubmitProbe : EmulatedDeviceBase
+    {
+        public bool Post(VPADAPI_ERROR error, WIN32_ERROR lastError, bool suppressThrowOnInvalidDeviceState = true)
+        {
+            Marshal.SetLastPInvokeError((int)lastError);
+            PostSubmitActions(out var isNotReady, suppressThrowOnInvalidDeviceState, error);
+            return isNotReady;
+        }
+    }
+
+    [Fact]
+    public void PostSubmitActions_FollowsSubmitRules()
+    {
+        var probe = new SubmitProbe();
+        var integrityErrors = 0;
+        probe.PacketIntegrityErrorOccurred += () => integrityErrors++;
+
+        Assert.False(probe.Post(VPADAPI_ERROR.VPadApiErrorNone, 0));
+        Assert.True(probe.Post(VPADAPI_ERROR.VPadApiErrorWinApi, WIN32_ERROR.ERROR_NOT_READY));
+        Assert.True(probe.Post(VPADAPI_ERROR.VPadApiErrorWinApi, WIN32_ERROR.ERROR_BAD_COMMAND));
+        Assert.Throws<VirtualPadApiWinApiException>(
+            () => probe.Post(VPADAPI_ERROR.VPadApiErrorWinApi, WIN32_ERROR.ERROR_BAD_COMMAND, false));
+        Assert.False(probe.Post(VPADAPI_ERROR.VPadApiErrorWinApi, WIN32_ERROR.ERROR_MORE_DATA));
+        Assert.Equal(0, integrityErrors);
+
+        Assert.False(probe.Post(VPADAPI_ERROR.VPadApiErrorWinApi, WIN32_ERROR.ERROR_TRANSACTION_INTEGRITY_VIOLATED));
+        Assert.False(probe.Post(VPADAPI_ERROR.VPadApiErrorRequestIntegrityFailure, 0));
+        Assert.Equal(2, integrityErrors);
+
+        Assert.Throws<VirtualPadApiTimeoutException>(() => probe.Post(VPADAPI_ERROR.VPadApiErrorTimeout, 0));
     }
 }
