@@ -3,7 +3,7 @@
  * only on Windows. It is not the real runtime: no device reaches the operating system. It keeps a
  * bus of 15 ports in memory and exports the runtime entry points the library calls. The functions
  * prefixed VPadStub play the bus's other side for tests: the host reading input and sending
- * control requests, a game sending output reports. The library never calls them.
+ * control requests, a game sending output reports and audio. The library never calls them.
  * With VPAD_STUB_TRACE set, every input report a device keeps is printed to stderr as hex.
  */
 #include <errno.h>
@@ -22,6 +22,7 @@
 #define BUS_PORTS 15
 #define INPUT_REPORT_SIZE 64
 #define CONTROL_RESPONSES 8
+#define AUDIO_CHUNK_SIZE 384
 
 enum device_kind { DEVICE_FREE, DEVICE_DUALSHOCK4, DEVICE_DUALSENSE };
 
@@ -35,6 +36,12 @@ typedef struct {
     uint32_t length;
 } control_response;
 
+/* VIRTUAL_PAD_DS_AUDIO_OUT_MEM_HDR; the ring's Capacity bytes follow it. */
+typedef struct {
+    uint32_t ChunkSize, WritePos, ReadPos, Capacity, DataCount;
+    uint64_t MinUrbCompletionDelayUs, MaxUrbCompletionDelayUs, MaxIsochPacketWriteWaitDelayUs;
+} audio_out_header;
+
 typedef struct {
     enum device_kind kind;
     uint8_t report[INPUT_REPORT_SIZE];
@@ -42,6 +49,7 @@ typedef struct {
     void *context;
     control_response responses[CONTROL_RESPONSES];
     uint32_t response_count;
+    audio_out_header *audio;
 } device;
 
 static device bus[BUS_PORTS];
@@ -72,6 +80,7 @@ static uint32_t destroy(void *handle, enum device_kind kind) {
         return VPAD_API_ERROR_INVALID_PARAMETER;
     for (uint32_t i = 0; i < d->response_count; i++)
         free(d->responses[i].data);
+    free(d->audio);
     memset(d, 0, sizeof *d);
     if (last_plugged == d)
         last_plugged = NULL;
@@ -171,6 +180,21 @@ uint32_t VPadRuntimeDualSenseDeviceControlRequestResponseSet(void *handle, const
     return VPAD_API_ERROR_NONE;
 }
 
+uint32_t VPadRuntimeDualSenseDeviceAudioOutMemoryMap(void *handle, uint32_t regionSize, audio_out_header **header) {
+    device *d = lookup(handle, DEVICE_DUALSENSE);
+    if (!d || !regionSize)
+        return VPAD_API_ERROR_INVALID_PARAMETER;
+    if (!d->audio) {
+        d->audio = calloc(1, sizeof(audio_out_header) + regionSize);
+        if (!d->audio)
+            return VPAD_API_ERROR_OUT_OF_MEMORY;
+        d->audio->ChunkSize = AUDIO_CHUNK_SIZE;
+        d->audio->Capacity = regionSize;
+    }
+    *header = d->audio;
+    return VPAD_API_ERROR_NONE;
+}
+
 /* Bus side: the host reads the current input report of the device plugged in last. Returns the bytes copied, or -1. */
 int VPadStubInputReportGet(uint8_t *buffer, uint32_t length) {
     if (!last_plugged)
@@ -203,4 +227,20 @@ int VPadStubOutputReportDeliver(const uint8_t *buffer, uint32_t length) {
         return -1;
     last_plugged->feedback(last_plugged, VPAD_API_ERROR_NONE, 0, 0, buffer, length, last_plugged->context);
     return 0;
+}
+
+/* Bus side: a game plays audio into the device plugged in last: the bytes go into its ring at WritePos,
+   wrapping at Capacity; what does not fit is dropped. Returns the bytes written, or -1 where it has no ring. */
+int VPadStubAudioOutWrite(const uint8_t *data, uint32_t length) {
+    audio_out_header *h = last_plugged ? last_plugged->audio : NULL;
+    if (!h)
+        return -1;
+    uint8_t *ring = (uint8_t *)(h + 1);
+    uint32_t n = h->Capacity - h->DataCount < length ? h->Capacity - h->DataCount : length;
+    for (uint32_t i = 0; i < n; i++) {
+        ring[h->WritePos] = data[i];
+        h->WritePos = (h->WritePos + 1) % h->Capacity;
+    }
+    h->DataCount += n;
+    return (int)n;
 }

@@ -3,6 +3,7 @@ using Nefarius.VirtualPad.Runtime;
 using Nefarius.VirtualPad.Runtime.Abstractions.Devices;
 using Nefarius.VirtualPad.Runtime.Abstractions.Devices.DualSense;
 using Nefarius.VirtualPad.Runtime.Abstractions.Devices.DualShock4;
+using Nefarius.VirtualPad.Runtime.Devices.DS;
 using Nefarius.VirtualPad.Runtime.Extensions;
 
 using (var ds4 = VirtualPadRuntime.CreateDualShock4Controller(DualShock4ControllerSubType.Rev2))
@@ -33,5 +34,10 @@ using (var ds = VirtualPadRuntime.CreateDualSenseController(DualSenseControllerS
     Console.WriteLine("DualSense: left stick pushed up");
     ds.SetSliderValue(0, 0x80);
     Console.WriteLine("DualSense: left trigger half pulled (slider 0)");
+
+    // One USB packet of the 4-channel audio a game plays into it, as stereo (silence when none plays).
+    var stereo = new byte[ds.WaveProvider.ChunkSize / 2];
+    var read = new Downmix4To2Provider(ds.WaveProvider).Read(stereo, 0, stereo.Length);
+    Console.WriteLine($"DualSense: read {read} bytes of stereo audio ({ds.WaveProvider.BufferMetrics.BytesFilled} left in its buffer)");
 }
 Console.WriteLine("DualSense unplugged");

@@ -22,6 +22,9 @@ internal static class BusStub
     [DllImport(Runtime)]
     private static extern int VPadStubOutputReportDeliver(byte[] buffer, uint length);
 
+    [DllImport(Runtime)]
+    private static extern int VPadStubAudioOutWrite(byte[] data, uint length);
+
     /// <summary>The input report the device plugged in last holds.</summary>
     public static byte[] InputReport()
     {
@@ -45,4 +48,7 @@ internal static class BusStub
     {
         Assert.Equal(0, VPadStubOutputReportDeliver(report, (uint)report.Length));
     }
+
+    /// <summary>A game plays audio into the DualSense plugged in last; returns the bytes its ring took.</summary>
+    public static int WriteAudio(byte[] data) => VPadStubAudioOutWrite(data, (uint)data.Length);
 }

@@ -1,6 +1,8 @@
+using System;
 using Nefarius.VirtualPad.Runtime.Abstractions.Devices;
 using Nefarius.VirtualPad.Runtime.Abstractions.Devices.Interfaces;
 using Nefarius.VirtualPad.Runtime.Devices;
+using Nefarius.VirtualPad.Runtime.Devices.DS;
 
 namespace Nefarius.VirtualPad.Runtime
 {
@@ -16,9 +18,14 @@ namespace Nefarius.VirtualPad.Runtime
             new DualShock4Controller(subType);
 
         /// <summary>
-        ///     Plugs in a new virtual DualSense; dispose it to unplug.
+        ///     Plugs in a new virtual DualSense, with the options <paramref name="configure" /> sets; dispose it to unplug.
         /// </summary>
-        public static IDualSenseController CreateDualSenseController(DualSenseControllerSubType subType) =>
-            new DualSenseController(subType);
+        public static IDualSenseController CreateDualSenseController(DualSenseControllerSubType subType,
+            Action<DualSenseControllerOptions>? configure = null)
+        {
+            var options = new DualSenseControllerOptions();
+            configure?.Invoke(options);
+            return new DualSenseController(subType, options);
+        }
     }
 }

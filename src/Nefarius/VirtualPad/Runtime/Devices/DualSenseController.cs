@@ -3,11 +3,13 @@ using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
+using NAudio.Wave;
 using Nefarius.VirtualPad.Runtime.Abstractions.Devices;
 using Nefarius.VirtualPad.Runtime.Abstractions.Devices.DualSense;
 using Nefarius.VirtualPad.Runtime.Abstractions.Devices.Interfaces;
 using Nefarius.VirtualPad.Runtime.Abstractions.Devices.Interfaces.Generic;
 using Nefarius.VirtualPad.Runtime.Abstractions.USB;
+using Nefarius.VirtualPad.Runtime.Devices.DS;
 using Nefarius.VirtualPad.Runtime.Exceptions;
 using Nefarius.VirtualPad.Runtime.Internal;
 using Nefarius.VirtualPad.Runtime.Internal.Telemetry;
@@ -58,6 +60,30 @@ namespace Nefarius.VirtualPad.Runtime.Devices
 
             activity?.SetTag(nameof(NefariusVirtualPadRuntime.VPADAPI_ERROR), error);
         }
+
+        /// <summary>
+        /// Creates the device as above, then maps its audio-out region of
+        /// <see cref="DualSenseControllerOptions.AudioSamplesRegionSize" /> bytes for
+        /// <see cref="WaveProvider" />.
+        /// </summary>
+        internal DualSenseController(DualSenseControllerSubType subType, DualSenseControllerOptions options)
+            : this(subType)
+        {
+            NefariusVirtualPadRuntime.VPADAPI_ERROR error =
+                VPadRuntimeDualSenseDeviceAudioOutMemoryMap(_deviceHandle, options.AudioSamplesRegionSize,
+                    out var header);
+
+            error.HaltAndCatchFire();
+
+            unsafe
+            {
+                // 16-bit PCM in 4 channels at the DualSense's 48 kHz, as Downmix4To2Provider takes it.
+                WaveProvider = new SharedBufferWaveProvider(new AudioOutHeader((void*)header),
+                    new WaveFormat(48000, 16, 4));
+            }
+        }
+
+        public IDualSenseWaveProvider WaveProvider { get; }
     }
 
 

@@ -60,6 +60,14 @@ namespace Nefarius.VirtualPad.Runtime.Internal
             [In] uint bufferLength);
 
         /// <summary>
+        /// Maps the device's audio-out region of regionSize bytes; header points at its
+        /// VIRTUAL_PAD_DS_AUDIO_OUT_MEM_HDR, which the ring's bytes follow.
+        /// </summary>
+        [DllImport("NefariusVirtualPadRuntime", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+        internal static extern VPADAPI_ERROR VPadRuntimeDualSenseDeviceAudioOutMemoryMap([In] IntPtr deviceHandle,
+            [In] uint regionSize, out IntPtr header);
+
+        /// <summary>
         /// Size of one input report; pass it as bufferLength on submit.
         /// </summary>
         internal const uint VIRTUAL_DS_INPUT_REPORT_SIZE = 64;

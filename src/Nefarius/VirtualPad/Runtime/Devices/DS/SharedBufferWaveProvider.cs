@@ -38,7 +38,7 @@ namespace Nefarius.VirtualPad.Runtime.Devices.DS
                     // back to the writer, so new data cannot overwrite bytes still being copied.
                     Thread.MemoryBarrier();
                     _header.Consume((uint)span.Length);
-                    bytesRead += bytesToRead;
+                    bytesRead += span.Length;
                 }
                 else
                 {

@@ -27,6 +27,11 @@ namespace Nefarius.VirtualPad.Runtime.Abstractions.Devices.Interfaces
         void SetControlRequestResponse(USB_DEFAULT_PIPE_SETUP_PACKET setupPacket, byte[] response);
 
         /// <summary>
+        ///     The audio a game plays into the device: 16-bit PCM, 4 channels, 48 kHz.
+        /// </summary>
+        IDualSenseWaveProvider WaveProvider { get; }
+
+        /// <summary>
         ///     Raised with each output report the device receives.
         /// </summary>
         event DualSenseFeedbackReceivedEventHandler? FeedbackReceived;
