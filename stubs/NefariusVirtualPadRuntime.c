@@ -3,7 +3,8 @@
  * only on Windows. It is not the real runtime: no device reaches the operating system. It keeps a
  * bus of 15 ports in memory and exports the runtime entry points the library calls. The functions
  * prefixed VPadStub play the bus's other side for tests: the host reading input and sending
- * control requests, a game sending output reports and audio. The library never calls them.
+ * control requests, a game sending output reports and audio, the installer provisioning the
+ * driver's licence block. It judges no licence and makes none. The library never calls them.
  * With VPAD_STUB_TRACE set, every input report a device keeps is printed to stderr as hex.
  */
 #include <errno.h>
@@ -13,9 +14,11 @@
 #include <string.h>
 
 #define VPAD_API_ERROR_NONE 0x20000000u
+#define VPAD_API_ERROR_NO_MORE_DATA 0x20000001u
 #define VPAD_API_ERROR_WIN_API 0xE0000001u
 #define VPAD_API_ERROR_INVALID_PARAMETER 0xE0000005u
 #define VPAD_API_ERROR_OUT_OF_MEMORY 0xE0000006u
+#define VPAD_API_ERROR_BUFFER_TOO_SMALL 0xE0000008u
 #define VPAD_API_ERROR_REQUEST_INTEGRITY_FAILURE 0xE0000011u
 
 #define ERROR_NO_MORE_ITEMS 259
@@ -54,6 +57,8 @@ typedef struct {
 
 static device bus[BUS_PORTS];
 static device *last_plugged;
+static uint8_t *licence_block;
+static uint32_t licence_block_length;
 
 static device *lookup(void *handle, enum device_kind kind) {
     for (int port = 0; port < BUS_PORTS; port++)
@@ -114,6 +119,15 @@ static uint32_t feedback_register(void *handle, enum device_kind kind, feedback_
 }
 
 int VPadRuntimeMemoryAllocatorInit(void) { return 0; }
+
+uint32_t VPadRuntimeLicenseDetailsBlockGet(uint8_t *buffer, uint32_t length) {
+    if (!licence_block)
+        return VPAD_API_ERROR_NO_MORE_DATA;
+    if (!buffer || length < licence_block_length)
+        return VPAD_API_ERROR_BUFFER_TOO_SMALL;
+    memcpy(buffer, licence_block, licence_block_length);
+    return VPAD_API_ERROR_NONE;
+}
 
 uint32_t VPadRuntimeDualShock4DeviceCreate(uint32_t subType, void **handle) {
     if (subType != 1 && subType != 2)
@@ -243,4 +257,15 @@ int VPadStubAudioOutWrite(const uint8_t *data, uint32_t length) {
     }
     h->DataCount += n;
     return (int)n;
+}
+
+/* Bus side: the installer provisions the licence block the driver hands out as it is; a length of 0 removes it. */
+void VPadStubLicenseProvision(const uint8_t *block, uint32_t length) {
+    free(licence_block);
+    licence_block = NULL;
+    licence_block_length = 0;
+    if (!length || !(licence_block = malloc(length)))
+        return;
+    memcpy(licence_block, block, length);
+    licence_block_length = length;
 }

@@ -1,10 +1,22 @@
-// Plugs in a DualShock 4 and a DualSense, drives each, and unplugs them.
+// Prints the driver's licence, plugs in a DualShock 4 and a DualSense, drives each, and unplugs them.
 using Nefarius.VirtualPad.Runtime;
 using Nefarius.VirtualPad.Runtime.Abstractions.Devices;
 using Nefarius.VirtualPad.Runtime.Abstractions.Devices.DualSense;
 using Nefarius.VirtualPad.Runtime.Abstractions.Devices.DualShock4;
 using Nefarius.VirtualPad.Runtime.Devices.DS;
+using Nefarius.VirtualPad.Runtime.Exceptions;
 using Nefarius.VirtualPad.Runtime.Extensions;
+
+try
+{
+    var license = VirtualPadRuntime.License;
+    Console.WriteLine($"Licence: {license.Licensee}, issued by {license.Issuer} on {license.CreatedAt:d}, " +
+                      $"{(license.HasExpired ? "expired" : "expires")} {license.ExpiresAt:d}, features {license.FeatureFlags}");
+}
+catch (VirtualPadApiDriverLicenseMissingException e)
+{
+    Console.WriteLine($"Licence: {e.Message}");
+}
 
 using (var ds4 = VirtualPadRuntime.CreateDualShock4Controller(DualShock4ControllerSubType.Rev2))
 {

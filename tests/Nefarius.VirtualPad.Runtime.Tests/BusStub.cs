@@ -25,6 +25,9 @@ internal static class BusStub
     [DllImport(Runtime)]
     private static extern int VPadStubAudioOutWrite(byte[] data, uint length);
 
+    [DllImport(Runtime)]
+    private static extern void VPadStubLicenseProvision(byte[]? block, uint length);
+
     /// <summary>The input report the device plugged in last holds.</summary>
     public static byte[] InputReport()
     {
@@ -51,4 +54,7 @@ internal static class BusStub
 
     /// <summary>A game plays audio into the DualSense plugged in last; returns the bytes its ring took.</summary>
     public static int WriteAudio(byte[] data) => VPadStubAudioOutWrite(data, (uint)data.Length);
+
+    /// <summary>The installer provisions the driver's licence block; null removes it.</summary>
+    public static void ProvisionLicense(byte[]? block) => VPadStubLicenseProvision(block, (uint)(block?.Length ?? 0));
 }

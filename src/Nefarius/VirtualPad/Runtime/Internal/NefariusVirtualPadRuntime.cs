@@ -70,6 +70,15 @@ namespace Nefarius.VirtualPad.Runtime.Internal
         [DllImport(nameof(NefariusVirtualPadRuntime), SetLastError = true, CallingConvention = CallingConvention.StdCall)]
         internal static extern int VPadRuntimeMemoryAllocatorInit();
 
+        /// <summary>
+        /// Copies the driver's license details block (a LicenseDetailsBlock) into buffer; returns
+        /// VPadApiErrorNoMoreData when the driver holds none.
+        /// </summary>
+        [DllImport(nameof(NefariusVirtualPadRuntime), SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+        internal static extern VPADAPI_ERROR VPadRuntimeLicenseDetailsBlockGet(
+            [In] [Out] byte[] buffer,
+            [In] uint bufferLength);
+
         #endregion
     }
 }
