@@ -255,7 +255,7 @@ int VPadStubAudioOutWrite(const uint8_t *data, uint32_t length) {
         ring[h->WritePos] = data[i];
         h->WritePos = (h->WritePos + 1) % h->Capacity;
     }
-    h->DataCount += n;
+    __atomic_fetch_add(&h->DataCount, n, __ATOMIC_SEQ_CST); /* the reader consumes concurrently */
     return (int)n;
 }
 

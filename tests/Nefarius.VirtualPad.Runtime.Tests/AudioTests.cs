@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Threading;
+using System.Threading.Tasks;
 using Nefarius.VirtualPad.Runtime.Abstractions.Devices;
 using Nefarius.VirtualPad.Runtime.Devices.DS;
 using Xunit;
@@ -38,6 +40,35 @@ public class AudioTests
         metrics = audio.BufferMetrics;
         Assert.Equal((0u, 24u, 24u, 64u), (metrics.BytesFilled, metrics.WritePosition, metrics.ReadPosition, metrics.FreeSpace));
         Assert.True(metrics.IsEmpty);
+    }
+
+    [Fact]
+    public void Read_WhileGameWrites_LosesNoBytes()
+    {
+        using var pad = VirtualPadRuntime.CreateDualSenseController(DualSenseControllerSubType.Rev1,
+            options => options.AudioSamplesRegionSize = 64);
+        var audio = pad.WaveProvider;
+        const int total = 1 << 20;
+        var stop = false;
+        var game = Task.Run(() =>
+        {
+            var chunk = Enumerable.Repeat((byte)1, 16).ToArray();
+            for (var written = 0; written < total && !Volatile.Read(ref stop);)
+                written += BusStub.WriteAudio(chunk);
+        });
+
+        var buffer = new byte[16];
+        var received = 0;
+        var deadline = DateTime.UtcNow.AddSeconds(20);
+        while ((!game.IsCompleted || !audio.BufferMetrics.IsEmpty) && DateTime.UtcNow < deadline)
+        {
+            audio.Read(buffer, 0, buffer.Length);
+            received += buffer.AsSpan().Count((byte)1);
+        }
+
+        Volatile.Write(ref stop, true);
+        game.Wait();
+        Assert.Equal(total, received);
     }
 
     [Fact]

@@ -79,7 +79,8 @@ public class ErrorMappingTests
         Assert.True(probe.Post(VPADAPI_ERROR.VPadApiErrorWinApi, WIN32_ERROR.ERROR_BAD_COMMAND));
         Assert.Throws<VirtualPadApiWinApiException>(
             () => probe.Post(VPADAPI_ERROR.VPadApiErrorWinApi, WIN32_ERROR.ERROR_BAD_COMMAND, false));
-        Assert.False(probe.Post(VPADAPI_ERROR.VPadApiErrorWinApi, WIN32_ERROR.ERROR_MORE_DATA));
+        Assert.Throws<VirtualPadApiBufferOverflowException>(
+            () => probe.Post(VPADAPI_ERROR.VPadApiErrorWinApi, WIN32_ERROR.ERROR_MORE_DATA));
         Assert.Equal(0, integrityErrors);
 
         Assert.False(probe.Post(VPADAPI_ERROR.VPadApiErrorWinApi, WIN32_ERROR.ERROR_TRANSACTION_INTEGRITY_VIOLATED));

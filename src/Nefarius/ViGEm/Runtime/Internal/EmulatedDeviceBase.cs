@@ -55,8 +55,9 @@ internal abstract class EmulatedDeviceBase
                     }
 
                     break;
-                // Any other Win32 code is ignored and counts as ready.
+                // Any other Win32 code throws its mapped exception.
                 default:
+                    error.HaltAndCatchFire();
                     isNotReady = false;
                     break;
             }

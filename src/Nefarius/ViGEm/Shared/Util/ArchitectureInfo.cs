@@ -17,7 +17,8 @@ namespace Nefarius.ViGEm.Shared.Util
             get
             {
                 // Checks the native machine type on every read, and only nativeMachine is used.
-                IsWow64Process2(Process.GetCurrentProcess().Handle, out _, out var nativeMachine);
+                using var process = Process.GetCurrentProcess();
+                IsWow64Process2(process.Handle, out _, out var nativeMachine);
                 return nativeMachine == 43620;
             }
         }

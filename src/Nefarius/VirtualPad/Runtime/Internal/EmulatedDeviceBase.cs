@@ -81,7 +81,8 @@ namespace Nefarius.VirtualPad.Runtime.Internal
                             isNotReady = false;
                             break;
                         default:
-                            // Other Win32 errors are only traced here and are not thrown.
+                            // Other Win32 errors throw their mapped exception.
+                            error.HaltAndCatchFire();
                             isNotReady = false;
                             break;
                     }

@@ -28,13 +28,13 @@ namespace Nefarius.VirtualPad.Runtime.Internal
             [In] IntPtr deviceHandle);
 
         /// <summary>
-        /// The array is passed by ref, so native code receives a pointer to the array reference
-        /// rather than to its bytes; bufferLength must match the array length.
+        /// Native code receives a pointer to the array's bytes; bufferLength must match the array
+        /// length.
         /// </summary>
         [DllImport(nameof(NefariusVirtualPadRuntime), SetLastError = true, CallingConvention = CallingConvention.StdCall)]
         private static extern NefariusVirtualPadRuntime.VPADAPI_ERROR VPadRuntimeJoystickReportSubmit(
             [In] IntPtr deviceHandle,
-            [In] ref byte[] buffer,
+            [In] byte[] buffer,
             [In] uint bufferLength);
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace Nefarius.VirtualPad.Runtime.Internal
         [DllImport(nameof(NefariusVirtualPadRuntime), SetLastError = true, CallingConvention = CallingConvention.StdCall)]
         private static extern NefariusVirtualPadRuntime.VPADAPI_ERROR VPadRuntimeJoystickForceFeedbackRequest(
             [In] IntPtr deviceHandle,
-            [In] ref byte[] buffer,
+            [In] [Out] byte[] buffer,
             [In] uint bufferLength,
             out uint bytesWritten);
 

@@ -179,11 +179,8 @@ namespace Nefarius.VirtualPad.Runtime.Internal
             private byte Big;
             private byte Little;
 
-            /// <summary>
-            /// SizeConst is given on a single byte field, not an array.
-            /// </summary>
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
-            private byte Reserved1;
+            private byte[] Reserved1;
         }
 
         [StructLayout(LayoutKind.Sequential, Pack = 1)]

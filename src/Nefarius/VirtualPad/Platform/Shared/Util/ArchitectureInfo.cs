@@ -16,7 +16,8 @@ namespace Nefarius.VirtualPad.Platform.Shared.Util
             {
                 // Only the native machine type is used, so the result describes the OS, not this
                 // process; the return value is not checked.
-                IsWow64Process2(System.Diagnostics.Process.GetCurrentProcess().Handle, out _, out var arch);
+                using var process = System.Diagnostics.Process.GetCurrentProcess();
+                IsWow64Process2(process.Handle, out _, out var arch);
 
                 return arch == /* IMAGE_FILE_MACHINE_ARM64 */ 0xAA64;
             }

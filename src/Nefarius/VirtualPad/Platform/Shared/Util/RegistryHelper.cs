@@ -34,7 +34,7 @@ namespace Nefarius.VirtualPad.Platform.Shared.Util
     {
         public static T GetLocalMachineValueNativeHiveValue(string keyPath, string valueName, T defaultValue = default)
         {
-            var target = RegistryHelper.GetLocalMachineValueNativeHiveSubKey(keyPath);
+            using var target = RegistryHelper.GetLocalMachineValueNativeHiveSubKey(keyPath, createIfNotFound: false);
             // The cast throws InvalidCastException if the stored value's type does not match T.
             return target is null ? defaultValue : (T)target.GetValue(valueName, defaultValue);
         }

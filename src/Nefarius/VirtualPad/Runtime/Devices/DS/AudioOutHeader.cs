@@ -175,12 +175,12 @@ namespace Nefarius.VirtualPad.Runtime.Devices.DS
             var cap = Capacity;
             // Wraps past the end; ReadPos 900 plus 250 with Capacity 1000 gives 150.
             var newRead = (ReadPos + count) % cap;
-            var newCount = DataCount - count;
 
             // ReadPos is published before DataCount so the writer never sees freed space whose
-            // read position has not yet moved.
+            // read position has not yet moved. DataCount is decremented atomically, as the driver
+            // increments it concurrently.
             Volatile.Write(ref _ptr->ReadPos, newRead);
-            Volatile.Write(ref _ptr->DataCount, newCount);
+            Interlocked.Add(ref _ptr->DataCount, 0u - count);
         }
 
         public override string ToString() =>
