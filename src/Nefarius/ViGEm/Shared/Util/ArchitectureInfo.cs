@@ -19,7 +19,7 @@ namespace Nefarius.ViGEm.Shared.Util
                 // Checks the native machine type on every read, and only nativeMachine is used.
                 using var process = Process.GetCurrentProcess();
                 IsWow64Process2(process.Handle, out _, out var nativeMachine);
-                return nativeMachine == 43620;
+                return nativeMachine == /* IMAGE_FILE_MACHINE_ARM64 */ 0xAA64;
             }
         }
     }
