@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using Nefarius.VirtualPad.Platform.Shared.Models;
 using Nefarius.VirtualPad.Runtime.Abstractions.Devices;
 using Nefarius.VirtualPad.Runtime.Abstractions.Devices.Interfaces;
 using Nefarius.VirtualPad.Runtime.Exceptions;
@@ -64,7 +65,7 @@ public class BusTests
         var pads = new List<IDisposable>();
         try
         {
-            for (var i = 0; i < 15; i++)
+            for (var i = 0; i < LicenseDetailsBlock.MaxNumberOfUsb20Ports; i++)
                 pads.Add(VirtualPadRuntime.CreateDualShock4Controller(DualShock4ControllerSubType.Rev1));
             Assert.Throws<VirtualPadApiNoFreePortException>(
                 () => VirtualPadRuntime.CreateDualSenseController(DualSenseControllerSubType.Rev1));

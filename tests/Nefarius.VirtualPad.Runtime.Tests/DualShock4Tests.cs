@@ -3,6 +3,7 @@ using Nefarius.VirtualPad.Runtime.Abstractions.Devices;
 using Nefarius.VirtualPad.Runtime.Abstractions.Devices.DualShock4;
 using Nefarius.VirtualPad.Runtime.Exceptions;
 using Xunit;
+using static Nefarius.VirtualPad.Runtime.Internal.DualShock4;
 
 namespace Nefarius.VirtualPad.Runtime.Tests;
 
@@ -37,7 +38,7 @@ public class DualShock4Tests
     public unsafe void RawReports_ReachDeviceOrFollowErrorRules()
     {
         using var pad = VirtualPadRuntime.CreateDualShock4Controller(DualShock4ControllerSubType.Rev1);
-        var report = new byte[64];
+        var report = new byte[VIRTUAL_DS4_INPUT_REPORT_SIZE];
         report[0] = 0x01;
 
         report[1] = 0x11;
